@@ -1,0 +1,121 @@
+using System;
+using System.Windows.Forms;
+using System.Runtime.Serialization;
+using EPControl;
+namespace EPMath
+{
+	[Serializable]
+	public class PropExpArray : clsProperty, ISerializable,ICloneable
+	{
+
+		/// <summary>
+		/// Returns the value itself when it is an ExpArray; anything else, null included, yields a
+		/// new empty ExpArray, so callers never get null.
+		/// </summary>
+		public static ExpArray ToExpArray(object p){
+			ExpArray m = p as ExpArray;
+			if(m!=null) return m;
+			return new ExpArray();
+		}
+
+		#region constructors
+
+		public PropExpArray()
+		{
+			oValue = new ExpArray();
+		}
+		public PropExpArray(object p)
+		{
+			ExpArray m = p as ExpArray;
+			// The value is cloned, so later edits to this property leave the caller's ExpArray
+			// unchanged.
+			if(m!=null) oValue = ((ICloneable)m).Clone();
+			else oValue = new ExpArray();
+		}
+		#endregion
+		#region basic properties
+		public override string ToDispString()
+		{
+			return this.ToString();
+		}
+		public override string ToString()
+		{
+			if(oValue!=null) return oValue.ToString();
+			else return "";
+		}
+		public override bool IsMultipleValued()
+		{
+			return true;
+		}
+		#endregion
+		#region property operators
+
+		public override object getCoreValue(object key)
+		{
+			int index = 0;
+			try
+			{
+				// A key that cannot be converted leaves the index at 0, so a bad key reads the
+				// first element.
+				index = Convert.ToInt32(key);
+			}
+			catch
+			{
+			}
+			ExpArray m = ToExpArray(oValue);
+			return m[index];
+		}
+
+		public override bool setProperty(object key, object oVal)
+		{
+			if(oVal!=null){
+			//this code assume the PropertyDescription is expecting a single value.
+				int index = 0;
+				try
+				{
+					index = Convert.ToInt32(key);
+				}
+				catch
+				{
+					// Unlike the read path, an unconvertible key rejects the write rather than
+					// falling back to index 0.
+					return false;
+				}
+				ExpArray m = ToExpArray(oValue);
+				// Only clsPropExpression values are stored; any other value, or null, returns
+				// false with nothing changed.
+				if(oVal is clsPropExpression)
+				{
+					m[index] = (clsPropExpression) oVal;
+					oValue = m;
+					return true;				
+				}
+			}
+
+			return false;
+		
+		}
+		#endregion
+
+		#region serialization
+		public override void GetObjectData( SerializationInfo info, StreamingContext context )
+		{
+			// A null value is replaced before saving, so the "v" entry is always an ExpArray.
+			if(oValue==null) oValue = new ExpArray();
+			info.AddValue("v",oValue ,typeof(ExpArray));
+		}
+		
+		protected PropExpArray(SerializationInfo info, StreamingContext context )
+		{
+			oValue =(ExpArray) info.GetValue("v",typeof(ExpArray));
+		}
+		#endregion
+
+		#region ICloneable methods
+		public new object Clone()
+		{
+			return Clone2();			
+		}
+		#endregion
+	}
+}
