@@ -4,6 +4,81 @@ using System.Runtime.Serialization;
 using EPControl;
 namespace EPMath
 {
+	/// <summary>
+	/// Array of math expressions
+	/// </summary>
+	[Serializable]
+	public class ExpArray : ISerializable,ICloneable
+	{
+		protected clsPropExpression[] exps = null;
+		public ExpArray()
+		{
+		}
+		public int Count{
+			get{
+				if(exps!=null) return exps.Length;
+				else return 0;
+			}
+		}
+		/// <summary>
+		/// Reads outside 0..Count-1 return a new empty expression instead of throwing. Writing past
+		/// the end grows the array to index+1 and fills the gap with empty expressions.
+		/// </summary>
+		public clsPropExpression this[int index]{
+			get{
+				if(index>=0&&index<Count)
+					return exps[index];
+				else
+					return new clsPropExpression();
+			}
+			set{
+				if(index<0||index>=Count){
+					clsPropExpression[] newarr = new clsPropExpression[index+1];
+					for(int j = 0;j<index;j++)
+						newarr[j] = (j<Count)?exps[j]:new clsPropExpression();
+					exps = newarr;
+				}
+				exps[index] = value;
+			}
+		}
+		#region display
+		public override string ToString()
+		{
+			// Shows the element count, not the expressions.
+			return Count.ToString();
+		}
+		#endregion
+		#region serialization
+		public void GetObjectData( SerializationInfo info, StreamingContext context )
+		{
+			int N = Count;
+			info.AddValue("n",N);
+			for(int i = 0;i<N;i++)
+				info.AddValue("i"+i.ToString(),exps[i],typeof(clsPropExpression));
+		}
+		
+		protected ExpArray(SerializationInfo info, StreamingContext context )
+		{
+			int N = info.GetInt32("n");
+			exps = new clsPropExpression[N];
+			for(int i = 0;i<N;i++)
+				exps[i] = (clsPropExpression)info.GetValue("i"+i.ToString(),typeof(clsPropExpression));
+		}
+		#endregion
+		#region ICloneable Methods
+		/// <summary>
+		/// Deep copy: each expression is cloned.
+		/// </summary>
+		public object Clone()
+		{
+			ExpArray v = new ExpArray();
+			int N = Count;
+			for(int i = 0;i<N;i++)
+				v[i] = (clsPropExpression)this.exps[i].Clone2();
+			return v;
+		}
+		#endregion
+	}
 	[Serializable]
 	public class PropExpArray : clsProperty, ISerializable,ICloneable
 	{

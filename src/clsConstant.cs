@@ -18,6 +18,18 @@ namespace EPMath
         {
             return dValue;
         }
+        //------------------------------
+        public override clsExpression Clone2()
+        {
+            clsConstant obj = new clsConstant();
+            obj.dValue = dValue;
+            return obj;
+        }
+        //------------------------------
+        public override string ToString()
+        {
+            return dValue.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+        }
         //----------------------------------------
         //serialization
         public override void GetObjectData(SerializationInfo info, StreamingContext context)

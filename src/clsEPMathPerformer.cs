@@ -31,7 +31,7 @@ namespace EPMath
         /// </summary>
         private const int MethodCount = 4;//count of methods - last method id+1
 
-        private static Image DefImg;
+        private static Image DefImg = new Bitmap(16, 16);
         //category names,descriptions
         private static string TypeName = "";
         private static string sDesc = "";
@@ -66,8 +66,24 @@ namespace EPMath
 		 }));
         private static string[] PROPNames;
         private static string[] PROPDescs;
-        private static clsMethod[] objMethods;
+        private static clsMethod[] objMethods = CreateMethods();
         #region "Config"
+        /// <summary>
+        /// The method table, indexed by the IDM_ constants, with each method's parameters.
+        /// </summary>
+        private static clsMethod[] CreateMethods()
+        {
+            clsMethod[] m = new clsMethod[MethodCount];
+            m[IDM_SetFormula] = new clsMethod(IDM_SetFormula, new clsPropExpressionDesc(0, false, null));
+            m[IDM_SetRunData] = new clsMethod(IDM_SetRunData, new PropVariableNameDesc(0, false, ""), new clsPropertyDesc(1, false, (double)0));
+            clsPropertyDesc target = new clsPropertyDesc(0, false, null);
+            target.objProperty = new clsPropPerformerProp();
+            m[IDM_Evaluate] = new clsMethod(IDM_Evaluate, target);
+            clsPropertyDesc prop = new clsPropertyDesc(0, false, null);
+            prop.objProperty = new clsPropPerformerProp();
+            m[IDM_SetProp] = new clsMethod(IDM_SetProp, prop, new clsPropertyDesc(1, false, null));
+            return m;
+        }
         /// <summary>
         /// Builds the fixed property slots. Both constructors call it, so every slot below
         /// ID_StaticCount exists before anything reads it.

@@ -65,6 +65,8 @@ namespace EPMath
                     obj.negativeTerms[i].SetParent(obj);
                 }
             }
+            // The cloned terms hold their own variable copies until they are linked to the clone's.
+            obj.AssignVariables();
             return obj;
         }
         //=====================================
