@@ -30,12 +30,14 @@ namespace EPMath
 		/// </summary>
 		public override bool showSelectionDialog(Form frmOwner, ref object retValue)
 		{
-			dlgPropExpArray form = new dlgPropExpArray();
-			form.LoadData(PropExpArray.ToExpArray(objProperty.getCoreValue()));
-			if(form.ShowDialog(frmOwner)==DialogResult.OK){
-				// retValue is never assigned; the result is written straight into objProperty.
-				objProperty.setProperty(form.objRet);
-				return true;
+			using(dlgPropExpArray form = new dlgPropExpArray())
+			{
+				form.LoadData(PropExpArray.ToExpArray(objProperty.getCoreValue()));
+				if(form.ShowDialog(frmOwner)==DialogResult.OK){
+					// retValue is never assigned; the result is written straight into objProperty.
+					objProperty.setProperty(form.objRet);
+					return true;
+				}
 			}
 			return false;
 		}

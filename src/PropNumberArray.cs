@@ -167,6 +167,7 @@ namespace EPMath
 			}
 			catch
 			{
+				return false;
 			}
 			NumberArray m = ToNumberArray(oValue);
 			// Indexes beyond the current length grow the array with zero padding.

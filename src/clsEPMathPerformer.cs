@@ -716,7 +716,7 @@ namespace EPMath
                                     {
                                         raw = propDescs[ID_RunData].objProperty.getCoreValue(expVal.variables[i].sName);
                                     }
-                                    else if (raw == DBNull.Value)
+                                    if (raw == DBNull.Value)
                                     {
                                         raw=0;
                                     }
@@ -758,6 +758,7 @@ namespace EPMath
                             {
                                 double val = 0;
                                 object raw = propDescs[ID_RunData].objProperty.getCoreValue(expVal.variables[i].sName);
+                                if (raw == DBNull.Value) raw = 0;
                                 val = Convert.ToDouble(raw);
                                 expVal.variables[i].dValue = val;
                             }
@@ -794,13 +795,15 @@ namespace EPMath
             ExpArray ea = PropExpArray.ToExpArray(propDescs[ID_FormArray].objProperty.getCoreValue());
             if (ea.Count > 0)
             {
-                dlgPropExpArray d = new dlgPropExpArray();
-                d.LoadData(ea);
-                d.SetSelect();
-                if (d.ShowDialog(caller) == DialogResult.OK)
+                using (dlgPropExpArray d = new dlgPropExpArray())
                 {
-                    index = d.SelectedIndex;
-                    return true;
+                    d.LoadData(ea);
+                    d.SetSelect();
+                    if (d.ShowDialog(caller) == DialogResult.OK)
+                    {
+                        index = d.SelectedIndex;
+                        return true;
+                    }
                 }
             }
             return false;

@@ -56,12 +56,14 @@ namespace EPMath
 		/// </summary>
 		public override bool showSelectionDialog(Form frmOwner, ref object retValue)
 		{
-			dlgPropExpression form = new dlgPropExpression();
-			form.LoadData(objProperty.getCoreValue() as clsExpression);
-			if(form.ShowDialog(frmOwner)==DialogResult.OK)
+			using(dlgPropExpression form = new dlgPropExpression())
 			{
-				objProperty.setProperty(form.objRet);
-				return true;
+				form.LoadData(objProperty.getCoreValue() as clsExpression);
+				if(form.ShowDialog(frmOwner)==DialogResult.OK)
+				{
+					objProperty.setProperty(form.objRet);
+					return true;
+				}
 			}
 			return false;
 		}

@@ -86,12 +86,14 @@ namespace EPMath
 				DialogResult = DialogResult.OK;
 				return;
 			}
-			dlgPropExpression d = new dlgPropExpression();
-			d.LoadData(objRet[i].getCoreValue() as clsExpression);
-			if(d.ShowDialog(this)==DialogResult.OK)
+			using(dlgPropExpression d = new dlgPropExpression())
 			{
-				objRet[i].setProperty(d.objRet);
-				ShowList();
+				d.LoadData(objRet[i].getCoreValue() as clsExpression);
+				if(d.ShowDialog(this)==DialogResult.OK)
+				{
+					objRet[i].setProperty(d.objRet);
+					ShowList();
+				}
 			}
 		}
 	}
