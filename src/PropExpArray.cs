@@ -104,7 +104,7 @@ namespace EPMath
 			ExpArray m = p as ExpArray;
 			// The value is cloned, so later edits to this property leave the caller's ExpArray
 			// unchanged.
-			if(m!=null) oValue = ((ICloneable)m).Clone();
+			if(m!=null) oValue = m.Clone();
 			else oValue = new ExpArray();
 		}
 		#endregion

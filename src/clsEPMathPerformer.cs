@@ -145,7 +145,7 @@ namespace EPMath
             {
                 // Save order: version, id, name, formula, run data, one "d{i}" per variable, then
                 // the formula array. The constructor below reads in the same order.
-                info.AddValue("VER", (Int16)VERSION);
+                info.AddValue("VER", VERSION);
                 info.AddValue("ID", nID);
                 string name = propDescs[ID_Name].objProperty.getCoreValue() as string;
                 info.AddValue("Name", name);
@@ -187,7 +187,7 @@ namespace EPMath
 
                     //string
                     string s = info.GetString("Name");
-                    propDescs[ID_Name].objProperty.setTypeAndValue((object)s);
+                    propDescs[ID_Name].objProperty.setTypeAndValue(s);
 
                     //expression
                     propDescs[ID_Formula].objProperty = (clsPropExpression)info.GetValue("e", typeof(clsPropExpression));
@@ -319,7 +319,7 @@ namespace EPMath
                             else
                             {
                                 string sVariable = clsProperty.ToString(objAction.methodParams[0].getCoreValue());
-                                (this as IPerformer).setRunData(sVariable, (object)result);
+                                (this as IPerformer).setRunData(sVariable, result);
                             }
                         }
                         break;
@@ -371,7 +371,7 @@ namespace EPMath
                 try
                 {
                     // Static properties plus one per variable of the current formula.
-                    return ParameterCount + (int)clsEPMathPerformer.ID_StaticCount;
+                    return ParameterCount + clsEPMathPerformer.ID_StaticCount;
                 }
                 catch (Exception err)
                 {
@@ -432,10 +432,10 @@ namespace EPMath
         string IProperties.GetPropertyName(int index)
         {
             if (index < 0) return "";
-            if (index < (int)clsEPMathPerformer.ID_StaticCount) return clsAppGlobals.objUIText.GetText(clsEPMathPerformer.objUIProperty, (ushort)index);
+            if (index < clsEPMathPerformer.ID_StaticCount) return clsAppGlobals.objUIText.GetText(clsEPMathPerformer.objUIProperty, (ushort)index);
             else
             {
-                int n = index - (int)clsEPMathPerformer.ID_StaticCount;
+                int n = index - clsEPMathPerformer.ID_StaticCount;
 
                 clsExpression f = propDescs[ID_Formula].objProperty.getCoreValue() as clsExpression;
                 if (f != null)
@@ -454,10 +454,10 @@ namespace EPMath
         string IProperties.GetPropertyDesc(int index)
         {
             if (index < 0) return "";
-            if (index < (int)clsEPMathPerformer.ID_StaticCount) return clsAppGlobals.objUIText.GetText(clsEPMathPerformer.objUIPropertyDesc, (ushort)index);
+            if (index < clsEPMathPerformer.ID_StaticCount) return clsAppGlobals.objUIText.GetText(clsEPMathPerformer.objUIPropertyDesc, (ushort)index);
             else
             {
-                int n = index - (int)clsEPMathPerformer.ID_StaticCount;
+                int n = index - clsEPMathPerformer.ID_StaticCount;
                 // Indices from ID_StaticCount up are variable slots; example: index 8 gives
                 // "Parameter 1 for the math expression".
                 return "Parameter " + n.ToString() + " for the math expression";
@@ -503,7 +503,7 @@ namespace EPMath
                         
                     //pass to supporting object
                     int n = ParameterCount;
-                    if ((index >= (int)clsEPMathPerformer.ID_StaticCount) && (index < (int)clsEPMathPerformer.ID_StaticCount + n))
+                    if ((index >= clsEPMathPerformer.ID_StaticCount) && (index < clsEPMathPerformer.ID_StaticCount + n))
                     {
                         return propDescs[index];
                     }
@@ -590,7 +590,7 @@ namespace EPMath
             else
             {
                 int n = ParameterCount;
-                if ((index >= (int)clsEPMathPerformer.ID_StaticCount) && (index < (int)clsEPMathPerformer.ID_StaticCount + n))
+                if ((index >= clsEPMathPerformer.ID_StaticCount) && (index < clsEPMathPerformer.ID_StaticCount + n))
                 {
                     //pass to supporting object
                     propDescs[index].objProperty.setProperty(oV);
@@ -630,7 +630,7 @@ namespace EPMath
             }
 
             int n = ParameterCount;
-            if ((index >= (int)clsEPMathPerformer.ID_StaticCount) && (index < (int)clsEPMathPerformer.ID_StaticCount + n))
+            if ((index >= clsEPMathPerformer.ID_StaticCount) && (index < clsEPMathPerformer.ID_StaticCount + n))
             {
                 return propDescs[index].objProperty.getCoreValue();
             }

@@ -45,7 +45,7 @@ namespace EPMath
 		/// </summary>
 		public void LoadData(ExpArray ea)
 		{
-			objRet = (ExpArray)((ICloneable)ea).Clone();
+			objRet = (ExpArray)ea.Clone();
 			numCount.Value = objRet.Count;
 			ShowList();
 			if(objRet.Count>0) lstExp.SelectedIndex = 0;
