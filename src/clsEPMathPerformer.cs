@@ -98,8 +98,7 @@ namespace EPMath
 
             propDescs[ID_Formula] = new clsPropExpressionDesc(ID_Formula, false, "");
 
-            clsPropRunDataDesc prd = new clsPropRunDataDesc(ID_RunData, false, 0);
-            propDescs[ID_RunData] = prd;
+            propDescs[ID_RunData] = new clsPropRunDataDesc(ID_RunData, false, 0);
 
             propDescs[ID_Result] = new clsPropertyDesc(ID_Result, false, (double)0);
             propDescs[ID_Result].bReadOnly = true;
@@ -220,8 +219,7 @@ namespace EPMath
         void IPerformer.OnLanguageChange() { }
         void IPerformer.setDefault()
         {
-            string s = (this as Iepid).InstanceName;
-            propDescs[ID_Name].objProperty.setProperty(s);
+            propDescs[ID_Name].objProperty.setProperty((this as Iepid).InstanceName);
 
         }
         void IPerformer.OnModeChange(bool bRun) { }
@@ -705,7 +703,6 @@ namespace EPMath
                             {
                                 try
                                 {
-                                    double val = 0;
                                     object raw =null;
                                     
                                     if((ID_StaticCount+i)<propDescs.Length)
@@ -720,8 +717,7 @@ namespace EPMath
                                     {
                                         raw=0;
                                     }
-                                    val = Convert.ToDouble(raw);
-                                    expVal.variables[i].dValue = val;
+                                    expVal.variables[i].dValue = Convert.ToDouble(raw);
                                 }
                                 catch
                                 {
@@ -756,11 +752,9 @@ namespace EPMath
                         {
                             try
                             {
-                                double val = 0;
                                 object raw = propDescs[ID_RunData].objProperty.getCoreValue(expVal.variables[i].sName);
                                 if (raw == DBNull.Value) raw = 0;
-                                val = Convert.ToDouble(raw);
-                                expVal.variables[i].dValue = val;
+                                expVal.variables[i].dValue = Convert.ToDouble(raw);
                             }
                             catch
                             {

@@ -250,7 +250,7 @@ namespace EPMath
 			if(n>0)
 			{
 				variables=new clsVariable[n];
-				Type t =new clsVariable().GetType();
+				Type t =typeof(clsVariable);
                 bool b;
                 for (i = 0; i < n; i++)
 				{
@@ -272,7 +272,7 @@ namespace EPMath
 			if(n>0)
 			{
 				positiveTerms=new clsTerm[n];
-				Type t =new clsTerm().GetType();
+				Type t =typeof(clsTerm);
                 bool b;
                 for (i = 0; i < n; i++)
 				{
@@ -294,7 +294,7 @@ namespace EPMath
 			if(n>0)
 			{
 				negativeTerms=new clsTerm[n];
-				Type t =new clsTerm().GetType();
+				Type t =typeof(clsTerm);
                 bool b;
                 for (i = 0; i < n; i++)
 				{
