@@ -15,20 +15,20 @@ namespace EPMath
 	[Serializable]
 	public class NumberArray : ISerializable,ICloneable
 	{
-		protected double[] exps = null;
+		protected double[] values = null;
 		public NumberArray()
 		{
 		}
 		public NumberArray(double[] vs)
 		{
-			exps = vs;
+			values = vs;
 		}
 		public void Clear(){
-			exps = null;
+			values = null;
 		}
 		public int Count{
 			get{
-				if(exps!=null) return exps.Length;
+				if(values!=null) return values.Length;
 				else return 0;
 			}
 		}
@@ -38,7 +38,7 @@ namespace EPMath
 		public double this[int index]{
 			get{
 				if(index>=0&&index<Count)
-					return exps[index];
+					return values[index];
 				else
 					return 0;
 			}
@@ -47,21 +47,21 @@ namespace EPMath
 			// grown and fails on the store below.
 			set{
 				if(index<0||index>=Count){
-					if(exps==null){
-						exps = new double[index+1];
+					if(values==null){
+						values = new double[index+1];
 						for(int i = 0;i<index;i++)
-							exps[i] = 0;
+							values[i] = 0;
 					} else {
-						int oldN = exps.Length;
+						int oldN = values.Length;
 						double[] newarr = new double[index+1];
 						for(int j = 0;j<oldN;j++)
-							newarr[j] = exps[j];
+							newarr[j] = values[j];
 						for(int j = oldN;j<index;j++)
 							newarr[j] = 0;
-						exps = newarr;
+						values = newarr;
 					}
 				}
-				exps[index] = value;
+				values[index] = value;
 			}
 		}
 		#region display
@@ -79,15 +79,15 @@ namespace EPMath
 			// constructor reads back the same keys.
 			info.AddValue("n",N);
 			for(int i = 0;i<N;i++)
-				info.AddValue("i"+i.ToString(),exps[i]);
+				info.AddValue("i"+i.ToString(),values[i]);
 		}
 		
 		protected NumberArray(SerializationInfo info, StreamingContext context )
 		{
 			int N = info.GetInt32("n");
-			exps = new double[N];
+			values = new double[N];
 			for(int i = 0;i<N;i++)
-				exps[i] = info.GetDouble("i"+i.ToString());
+				values[i] = info.GetDouble("i"+i.ToString());
 		}
 		#endregion
 		#region ICloneable Methods
@@ -96,7 +96,7 @@ namespace EPMath
 			NumberArray v = new NumberArray();
 			int N = Count;
 			for(int i = 0;i<N;i++)
-				v[v.Count] = this.exps[i];
+				v[v.Count] = this.values[i];
 			return v;
 		}
 		#endregion
