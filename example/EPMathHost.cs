@@ -1,4 +1,4 @@
-// The example plays the host's part: it creates the performer as the host does and runs every job.
+// The example plays the host's part: it creates the performer as the host does and runs every action.
 // Usage: EPMathHost.exe FORMULA [NAME=VALUE ...] [--array "EXP;EXP;..."] [--dialogs]
 using System;
 using System.Globalization;

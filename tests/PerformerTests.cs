@@ -11,7 +11,7 @@ using Xunit;
 namespace EPMathFun.Tests
 {
 	/// <summary>
-	/// The jobs, through the performer's interfaces as the host calls them.
+	/// The actions and properties, through the performer's interfaces as the host calls them.
 	/// </summary>
 	public class PerformerTests
 	{
